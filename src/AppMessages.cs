@@ -6,7 +6,7 @@ namespace Cactus
 {
     /// <summary>
     /// Maps each failure code to the text shown to the user. Only codes added in the static
-    /// constructor have text, and Success has none.
+    /// constructor have text, and Ok has none.
     /// </summary>
     public static class AppMessages
     {
@@ -46,9 +46,9 @@ namespace Cactus
         //-------------------------------------------------------------
         public static DialogResult ShowError(AppCodes code)
         {
-            // Success has no message entry, so it is handled here: no box is shown and OK is
+            // Ok has no message entry, so it is handled here: no box is shown and OK is
             // returned.
-            if (code == AppCodes.Success)
+            if (code == AppCodes.Ok)
             {
                 return DialogResult.OK;
             }

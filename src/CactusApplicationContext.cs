@@ -108,7 +108,7 @@ namespace Cactus
 
 		private Task<Image> LoadLoadingImageAsync()
 		{
-			return TaskEx.Run(() =>
+			return Task.Run(() =>
 			{
 				string png_file_name = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loading.gif");
 
@@ -176,7 +176,7 @@ namespace Cactus
 			// response; a faulted initializer surfaces through Result as an AggregateException.
 			var response = await await clientInitializerTask.ContinueWith(task => task.Result.Initialize().ContinueWith(t => t.Result));
 
-			if (response.Code != ErrorCode.Ok)
+			if (response.Code != AppCodes.Ok)
 			{
 				logger.Error("A server returned error on init settings request: {0}", AppMessages.GetMessage(response.Code));
 
@@ -194,7 +194,7 @@ namespace Cactus
 
 		private Task<CactusSettings> GetSettingsAsync()
 		{
-			return TaskEx.Run(() =>
+			return Task.Run(() =>
 			{
 				if (File.Exists(CactusSettingsPath))
 				{
@@ -330,7 +330,7 @@ namespace Cactus
 
 			var response = await sitePoller.Poll(request);
 
-			if (response.Code == ErrorCode.Ok)
+			if (response.Code == AppCodes.Ok)
 			{
 				var notice = response.Data;
 
@@ -563,7 +563,7 @@ namespace Cactus
 			// Broadcast to all top-level windows; the running copy picks it up in
 			// PreFilterMessage, and only copies registered with the same executable name share the
 			// message.
-			NativeMethods.PostMessage((IntPtr) NativeMethods.HWND.Broadcast, WM_SHOWFIRSTINSTANCE, IntPtr.Zero, IntPtr.Zero);
+			NativeMethods.PostMessage((IntPtr) NativeMethods.HWND_BROADCAST, WM_SHOWFIRSTINSTANCE, IntPtr.Zero, IntPtr.Zero);
 		}
 	}
 }

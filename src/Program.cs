@@ -29,6 +29,9 @@ namespace Cactus {
 					if(runFlag) {
 						Application.EnableVisualStyles();
 						Application.SetCompatibleTextRenderingDefault(false);
+						// .NET installs this with the first control, Mono only in Application.Run;
+						// the context needs it before that.
+						SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 
 						CactusApplicationContext context;
 						try {

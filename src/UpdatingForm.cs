@@ -16,7 +16,7 @@ namespace Cactus {
 
 		private async void OnUpdatingFormLoad(object sender, EventArgs e) {
 			try {
-				var progress = new Microsoft.Progress<int>(Report);
+				var progress = new Progress<int>(Report);
 				// There is no ConfigureAwait here, so MessageBox and Close run on the UI thread.
 				var state = await updater.DownloadLatestAsync(progress, cts.Token);
 				if(state.IsValid)

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Microsoft.Runtime.CompilerServices;
 using Cactus.Resolving;
 using NLog;
 using Newtonsoft.Json;

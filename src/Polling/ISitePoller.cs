@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Microsoft.Runtime.CompilerServices;
 using NLog;
 using Newtonsoft.Json;
 

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 
 using Cactus.Resolving;
 
-using Microsoft.Threading.Tasks;
-
 using NLog;
 
 namespace Cactus.Updating
@@ -79,6 +77,9 @@ namespace Cactus.Updating
                 tmp.SetLength(tmp.Position);
             }
 
+            // null is a failed download; an empty name only means no Content-Disposition.
+            if (name == null)
+                return DownloadedState.Invalid;
             if (string.IsNullOrWhiteSpace(name))
                 name = Path.GetFileName(info.Link);
             if (string.IsNullOrWhiteSpace(name))

@@ -6,18 +6,26 @@
                    notices file, each line once per client
   client-update    describes and serves the installer named on the command line
 
-Every other path answers a small page. What each request did is printed."""
+Every other path answers a small page. What each request did is printed, and the clients
+are kept in a file, so a restarted site still knows them."""
 import argparse, http.server, json, os, urllib.parse
 
 args = argparse.ArgumentParser(description=__doc__, formatter_class=argparse.RawDescriptionHelpFormatter)
 args.add_argument('--port', type=int, default=8765)
 args.add_argument('--poll', type=int, default=60, help='poll interval handed to clients, in seconds')
 args.add_argument('--notices', default='notices.txt', help='one notice a line; append to it while running')
+args.add_argument('--clients', default='clients.json', help='where the clients are kept')
 args.add_argument('--installer', help='the file offered as the update')
 args.add_argument('--version', default='1.0.0.1', help='the version of that file')
 args = args.parse_args()
 
-clients = {}  # id -> {'unsubscribed': bool, 'next': index of the next notice line}
+# id -> {'unsubscribed': bool, 'next': index of the next notice line}
+clients = json.load(open(args.clients)) if os.path.exists(args.clients) else {}
+
+
+def save():
+    with open(args.clients, 'w') as f:
+        json.dump(clients, f)
 
 
 def notices():
@@ -44,6 +52,7 @@ class Site(http.server.BaseHTTPRequestHandler):
         if id == '':
             id = str(len(clients) + 1)
             clients[id] = {'unsubscribed': False, 'next': 0}
+            save()
             print('new client', id, flush=True)
         if id not in clients:
             return self.json({'id': int(id) if id.isdigit() else 0, 'error': 'unknown "id": %s' % id})
@@ -60,6 +69,7 @@ class Site(http.server.BaseHTTPRequestHandler):
         elif query.get('allowNotice') == 'True' and client['next'] < len(lines):
             notification = lines[client['next']]
             client['next'] += 1
+        save()
         print('client', query.get('id'), 'unsubscribed' if client['unsubscribed'] else 'subscribed',
               'notice:', notification, flush=True)
         self.json({'poll': 'ok', 'notification': notification})

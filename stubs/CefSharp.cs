@@ -1,7 +1,7 @@
 // Plain stand-in for CefSharp, the embedded Chromium renderer, which no registry serves here.
 // It renders nothing and fetches nothing: ChromiumWebBrowser keeps the address history, draws
-// its current address, and raises FrameLoadEnd from another thread after each navigation, as
-// Chromium does.
+// its address and its place in the history, and raises FrameLoadEnd from another thread after
+// each navigation, as Chromium does.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -85,7 +85,8 @@ namespace CefSharp.WinForms
         {
             base.OnPaint(e);
             e.Graphics.Clear(Color.White);
-            TextRenderer.DrawText(e.Graphics, Address, Font, new Point(10, 10), Color.Black);
+            var text = $"{Address}   (page {current + 1} of {history.Count} in the history)";
+            TextRenderer.DrawText(e.Graphics, text, Font, new Point(10, 10), Color.Black);
         }
     }
 }

@@ -21,6 +21,7 @@ args = args.parse_args()
 
 # id -> {'unsubscribed': bool, 'next': index of the next notice line}
 clients = json.load(open(args.clients)) if os.path.exists(args.clients) else {}
+length = os.path.getsize(args.installer) if args.installer else None
 
 
 def save():
@@ -79,8 +80,8 @@ class Site(http.server.BaseHTTPRequestHandler):
             return self.send(404, 'text/plain', b'no update')
         link = os.path.basename(args.installer)
         if name == 'update.json':
-            return self.json({'Version': args.version, 'Link': link, 'Length': os.path.getsize(args.installer)})
-        if name != link:
+            return self.json({'Version': args.version, 'Link': link, 'Length': length})
+        if name != link or not os.path.exists(args.installer):
             return self.send(404, 'text/plain', b'no such file')
         with open(args.installer, 'rb') as f:
             self.send(200, 'application/octet-stream', f.read(), {'Content-Disposition': 'attachment; filename="%s"' % link})

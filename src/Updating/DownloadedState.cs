@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace Cactus.Updating
@@ -28,6 +29,9 @@ namespace Cactus.Updating
         {
             Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
             Application.Exit();
+            // Mono's Exit ends only the innermost message loop, UpdatingForm's, so the program's
+            // own loop is asked again once that one has ended.
+            SynchronizationContext.Current?.Post(state => Application.Exit(), null);
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -46,6 +48,29 @@ namespace Cactus.Tests
             var bytes = Encoding.UTF8.GetBytes(body);
             context.Response.ContentType = "application/json; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        }
+
+        static readonly BlockingCollection<Action> uiWork = new BlockingCollection<Action>();
+
+        static TestSite()
+        {
+            new Thread(() => { foreach (var work in uiWork.GetConsumingEnumerable()) work(); }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Mono's WinForms posts every continuation to the thread that first used it, so each
+        /// window test runs on this one thread.
+        /// </summary>
+        public static void OnUiThread(Action test)
+        {
+            Exception failure = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                uiWork.Add(() => { try { test(); } catch (Exception e) { failure = e; } finally { done.Set(); } });
+                done.Wait();
+            }
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         /// <summary>

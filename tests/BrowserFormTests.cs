@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using CefSharp.WinForms;
 using Cactus.Resolving;
@@ -12,8 +11,7 @@ namespace Cactus.Tests
     {
         static void Click(Control panel, string button)
         {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(panel.Controls[button], new object[] { EventArgs.Empty });
+            TestSite.Call(panel.Controls[button], typeof(Control), "OnClick", EventArgs.Empty);
         }
 
         [Fact]

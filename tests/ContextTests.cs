@@ -16,14 +16,9 @@ namespace Cactus.Tests
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        static void Call(object owner, Type type, string method, object argument)
-        {
-            type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new[] { argument });
-        }
-
         static ToolStripItemCollection OpenMenu(NotifyIcon icon)
         {
-            Call(icon.ContextMenuStrip, typeof(ToolStripDropDown), "OnOpening", new CancelEventArgs());
+            TestSite.Call(icon.ContextMenuStrip, typeof(ToolStripDropDown), "OnOpening", new CancelEventArgs());
             return icon.ContextMenuStrip.Items;
         }
 
@@ -50,11 +45,11 @@ namespace Cactus.Tests
                         Assert.Equal("Отписаться", subscription.Text);
                         subscription.PerformClick();
 
-                        Call(timer, typeof(System.Windows.Forms.Timer), "OnTick", EventArgs.Empty);
+                        TestSite.Call(timer, typeof(System.Windows.Forms.Timer), "OnTick", EventArgs.Empty);
                         TestSite.WaitFor(() => site.Requests.Contains("/client_polling?id=3&allowNotice=True&unsubscribed=True"));
                         Assert.False((bool)Field(context, "isNotifying"));
                         ((ToolStripMenuItem)OpenMenu(icon)[1]).DropDownItems[0].PerformClick();
-                        Call(timer, typeof(System.Windows.Forms.Timer), "OnTick", EventArgs.Empty);
+                        TestSite.Call(timer, typeof(System.Windows.Forms.Timer), "OnTick", EventArgs.Empty);
                         TestSite.WaitFor(() => (bool)Field(context, "isNotifying"));
                         Assert.Equal("Test title", ((Tulpep.NotificationWindow.PopupNotifier)Field(context, "notifier")).TitleText);
 

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
@@ -71,6 +72,14 @@ namespace Cactus.Tests
             }
             if (failure != null)
                 ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        /// <summary>
+        /// Calls a protected handler such as OnClick, as the window system would.
+        /// </summary>
+        public static void Call(object owner, Type type, string method, object argument)
+        {
+            type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new[] { argument });
         }
 
         /// <summary>

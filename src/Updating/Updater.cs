@@ -32,7 +32,7 @@ namespace Cactus.Updating
             if (this.state.IsAvailable)
                 return this.state;
 
-            var path = await this.siteResolver.GetAddress("/client-update/win/update.json").ConfigureAwait(false);
+            var path = await this.siteResolver.GetAddress(UpdatesRootPath + "update.json").ConfigureAwait(false);
 
             try
             {

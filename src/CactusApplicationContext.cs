@@ -110,17 +110,17 @@ namespace Cactus
 		{
 			return Task.Run(() =>
 			{
-				string png_file_name = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loading.gif");
+				string gif_file_name = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loading.gif");
 
-				if (File.Exists(png_file_name))
+				if (File.Exists(gif_file_name))
 				{
 					try
 					{
-						return Image.FromFile(png_file_name);
+						return Image.FromFile(gif_file_name);
 					}
 					catch (Exception exception)
 					{
-						logger.Warn(exception, "Could not load icon from: " + png_file_name);
+						logger.Warn(exception, "Could not load icon from: " + gif_file_name);
 					}
 				}
 

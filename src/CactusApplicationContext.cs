@@ -552,9 +552,7 @@ namespace Cactus
 			// thread; the returned task is not observed.
 			Task.Factory.StartNew(async () =>
 			{
-				var form = await ShowBrowserWindowAsync();
-
-				return form;
+				return await ShowBrowserWindowAsync();
 			}, System.Threading.CancellationToken.None, TaskCreationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
